@@ -73,7 +73,7 @@ namespace BrateLor.Games.Carbon
             // drag when no control
             if(input.x == 0.0f && input.y == 0.0f)
             {
-                Vector3 drag = rb.velocity;
+                Vector3 drag = rb.velocity * (1.0f - this.drag);
 
                 rb.velocity = drag;
             }
