@@ -46,8 +46,14 @@ namespace BrateLor.Example
 			PlanetsScene.mouse(neutral, false);
 			report(scene, $"released over Neutral: Home's ships leave after their delays (mouse lines left: {UnityEngine.Object.FindObjectsOfType<MouseLine>().Length})");
 
-			PlanetsScene.play(6.0f);
-			report(scene, "6 s later: the ships flew to Neutral, joined its orbit and took it at once");
+			PlanetsScene.play(2.0f);
+			Ship[] flying = UnityEngine.Object.FindObjectsOfType<Ship>().Where(ship => !ship.inOrbit).ToArray();
+			Console.WriteLine($"-- 2 s later {flying.Length} ships fly with trails on ({flying.Count(ship => ship.GetComponentInChildren<ParticleSystem>().trails.enabled)}), one at {fmt(flying[0].transform.position)}");
+			PlanetsScene.play(4.0f);
+			report(scene, "4 s later: the ships joined Neutral's orbit and took it at once");
+			RectTransform fill = scene.neutral.ui.controlFillImage.GetComponent<RectTransform>();
+			Console.WriteLine($"   Neutral's overlay at {fmt(scene.neutral.ui.GetComponent<RectTransform>().anchoredPosition)}: rings {scene.neutral.ui.selectedHighlightOuter.sizeDelta.x:F1} and fill {fill.sizeDelta.x:F1} " +
+				$"canvas units wide, the fill's glow scaled {fill.GetChild(0).localScale.x:F2} from its width at wake, fill colour {fmt(new Vector3(scene.neutral.ui.controlFillImage.color.r, scene.neutral.ui.controlFillImage.color.g, scene.neutral.ui.controlFillImage.color.b))}");
 
 			PlanetsScene.drag(home, new Vector3(0.0f, 0.0f, -15.0f));
 			report(scene, $"drag from Home released over empty space: nothing moves (Home ships leaving: {scene.home.getPlayerShipCount(scene.human) - scene.home.playerShips[scene.human].Count})");
