@@ -15,15 +15,7 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 		public static T Instantiate<T>(T original) where T : Object => Engine.Copy(original, null, true);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Engine.Copy(original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-		{
-			T copy = Engine.Copy(original, parent, false, false);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component).transform;
-			t.position = position;
-			t.rotation = rotation;
-			t.gameObject.SetActive(Engine.Source(original).activeSelf);
-			return copy;
-		}
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object => Engine.Copy(original, parent, false, (position, rotation));
 		public static void Destroy(Object obj) => Engine.Destroy(obj);
 		public static T[] FindObjectsOfType<T>() where T : Component => Engine.live.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
@@ -199,7 +191,8 @@ namespace UnityEngine
 			{
 				if (!r.owner || !r.owner.gameObject.activeInHierarchy || !r.steps.MoveNext())
 					routines.Remove(r);
-				r.frame = Time.frameCount;
+				else
+					r.frame = Time.frameCount;
 			}
 			foreach (AI.NavMeshAgent agent in Live<AI.NavMeshAgent>().Where(a => a.isActiveAndEnabled))
 				agent.Step(seconds);
@@ -279,15 +272,13 @@ namespace UnityEngine
 			g.transform.parent?.children.Remove(g.transform);
 		}
 
-		internal static GameObject Source(Object original) => original as GameObject ?? ((Component)original).gameObject;
-
 		/// <summary>
 		/// Copies the whole hierarchy with every component; serialized fields that refer into the
 		/// original point at their copies, the others start fresh. Awake runs after that.
 		/// </summary>
-		internal static T Copy<T>(T original, Transform parent, bool worldPositionStays, bool activate = true) where T : Object
+		internal static T Copy<T>(T original, Transform parent, bool worldPositionStays, (Vector3 position, Quaternion rotation)? pose = null) where T : Object
 		{
-			GameObject source = Source(original);
+			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = Clone(source, map);
 			foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component))
@@ -304,8 +295,12 @@ namespace UnityEngine
 				copy.transform.localRotation = source.transform.rotation;
 			}
 			copy.transform.SetParent(parent, worldPositionStays);
-			if (activate)
-				copy.SetActive(source.activeSelf);
+			if (pose.HasValue)
+			{
+				copy.transform.position = pose.Value.position;
+				copy.transform.rotation = pose.Value.rotation;
+			}
+			copy.SetActive(source.activeSelf);
 			return (T)map[original];
 		}
 

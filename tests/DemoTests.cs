@@ -10,8 +10,7 @@ namespace BrateLor.Tests
 {
     public class DemoTests
     {
-		static void near(Vector3 expected, Vector3 actual) =>
-			Assert.True(Vector3.Distance(expected, actual) < 0.001f, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
+		static void near(Vector3 expected, Vector3 actual) => PlanetsTests.near(expected, actual, 0.001f);
 
 		[Fact]
 		public void theHoverCraftThrustsHoversDragsAndRolls()

@@ -22,7 +22,7 @@ namespace BrateLor.Tests
 				Engine.Frame(frame);
 		}
 
-		static void near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+		internal static void near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
 			Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
 
 		// Canvas units per world unit at this depth below the camera (60 degree field, 1080 high).
