@@ -14,10 +14,6 @@ namespace BrateLor {
                 public AudioSource audioPrefab;
                 public AudioClip[] impactClips;
 
-                public OnCometCollision() {
-
-				}
-
                 void Start() {
 
                     audio = GetComponent< AudioSource >();
@@ -25,24 +21,23 @@ namespace BrateLor {
 
                 public void InstantiateAudioAtCollision(ParticleCollisionEvent e) {
 
-                    Vector3 a = e.intersection; 
-                    Transform t = Camera.main.transform;
-                    Vector3 targetDirection = (a - t.position);
+                    Transform cameraTransform = Camera.main.transform;
+                    Vector3 targetDirection = (e.intersection - cameraTransform.position);
 
                     Vector3 targetDirectionNormalized = targetDirection.normalized;
 
                     // Positive only within 90 degrees of the camera's forward axis; a hit exactly
                     // at the camera normalizes to zero and stays silent.
-                    float f = Vector3.Dot(targetDirectionNormalized, t.forward);
+                    float dot = Vector3.Dot(targetDirectionNormalized, cameraTransform.forward);
 
-                    if (f > 0f) {
+                    if (dot > 0f) {
 
                         Debug.Log("Target is in front of this game object.");
 
                         // Integer Range excludes its maximum, so every clip can be picked; an
                         // empty array throws.
                         audioPrefab.clip = impactClips[UnityEngine.Random.Range(0, impactClips.Length)];
-                        AudioSource prefabInstantiated = UnityEngine.Object.Instantiate(audioPrefab, e.intersection, Quaternion.identity);
+                        UnityEngine.Object.Instantiate(audioPrefab, e.intersection, Quaternion.identity);
                     }
                 }
 
