@@ -75,19 +75,19 @@ namespace BrateLor.Games.Planets
 		public string rgbToHex(Color colour)
 		{
 			float red   = colour.r * 255.0f;
-			float blue  = colour.g * 255.0f;
-			float green = colour.b * 255.0f;
+			float green = colour.g * 255.0f;
+			float blue  = colour.b * 255.0f;
 
 			string _16red    = getHex(Mathf.FloorToInt(red   / 16));
 			string _1red     = getHex(Mathf.FloorToInt(red % 16));
 
+			string _16green  = getHex(Mathf.FloorToInt(green / 16));
+			string _1green   = getHex(Mathf.FloorToInt(green % 16));
+
 			string _16blue   = getHex(Mathf.FloorToInt(blue  / 16));
 			string _1blue    = getHex(Mathf.FloorToInt(blue % 16));
 
-			string _16green  = getHex(Mathf.FloorToInt(green  / 16));
-			string _1green   = getHex(Mathf.FloorToInt(green % 16));
-
-			string hexString = _16red + _1red + _16blue + _1blue + _16green + _1green;
+			string hexString = _16red + _1red + _16green + _1green + _16blue + _1blue;
 
 			return hexString;
 		}
