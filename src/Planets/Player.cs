@@ -39,10 +39,10 @@ namespace BrateLor.Games.Planets
 
 		Vector3 getWorldMousePosition()
 		{
-			Vector3 mousePosiiton = Input.mousePosition;
-			mousePosiiton.z = -Camera.main.transform.position.z;
+			Vector3 mousePosition = Input.mousePosition;
+			mousePosition.z = -Camera.main.transform.position.z;
 
-			Vector3 worldMousePosition = Camera.main.ScreenToWorldPoint(mousePosiiton);
+			Vector3 worldMousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
 
 			return worldMousePosition;
 		}
@@ -108,7 +108,7 @@ namespace BrateLor.Games.Planets
 							MouseLine mouseLine = GameObject.Instantiate(mouseLinePrefab, Global.instance.canvasBack.transform, false);
 
 							mouseLine.startStation = targetStation;
-							mouseLine.worldSpaceStart = (targetStation).transform.position;
+							mouseLine.worldSpaceStart = targetStation.transform.position;
 
 							mouseLines.Add(mouseLine);
 						}
@@ -125,7 +125,7 @@ namespace BrateLor.Games.Planets
 
 							// All lines share one end, snapping to the hovered station or else to
 							// the raw hit point.
-							mouseLines[i].worldSpaceEnd = (targetStation as Station).transform.position;
+							mouseLines[i].worldSpaceEnd = targetStation.transform.position;
 						}
 						else if (raycastHit.collider)
 						{ 
