@@ -154,7 +154,7 @@ namespace BrateLor.Games.Planets
 
 			playerShipCount.Clear();
 
-			Vector3 stationWorldUp = new Vector3(0.0f, 1.0f, 0.0f);
+			Vector3 stationWorldUp = Vector3.up;
 
 			for (int i = 0; i < players.Count; i++)
 			{
@@ -273,11 +273,9 @@ namespace BrateLor.Games.Planets
 
 					if (timer.update())
 					{ 
-						Ship ship;
-
 						List<Ship> ships = playerShipInConcern[player];
 
-						ship = ships[Random.Range(0, ships.Count)];
+						Ship ship = ships[Random.Range(0, ships.Count)];
 
 						ships.Remove(ship);
 
@@ -362,7 +360,7 @@ namespace BrateLor.Games.Planets
 		{
 			Vector3 orbitOffset = getRandomOffsetInOrbit();
 
-			Ship ship = (Ship)GameObject.Instantiate(template, transform.position + orbitOffset, Quaternion.identity, transform.parent);
+			Ship ship = GameObject.Instantiate(template, transform.position + orbitOffset, Quaternion.identity, transform.parent);
 
 			ship.inOrbit = true;
 			ship.targetStation = this;
@@ -388,7 +386,7 @@ namespace BrateLor.Games.Planets
 				// moves 2.
 				for (int i = 0, count = Mathf.CeilToInt(ships.Count * percentage); i != count; i++)
 				{
-					Ship ship; ship = ships[Random.Range(0, ships.Count)];
+					Ship ship = ships[Random.Range(0, ships.Count)];
 
 					ships.Remove(ship);
 
