@@ -84,7 +84,7 @@ namespace BrateLor.Games.Planets
 				Random.Range(-360.0f, 360.0f),
 				Random.Range(-360.0f, 360.0f));
 
-			childTransform.transform.localScale *= Random.Range(1.0f - scaleRandomizeRange, 1.0f + scaleRandomizeRange);
+			childTransform.localScale *= Random.Range(1.0f - scaleRandomizeRange, 1.0f + scaleRandomizeRange);
 		}
 
 	public void prepareToMove(Station toStation)
