@@ -60,22 +60,20 @@ namespace BrateLor.Games.Carbon
                 // position
                 Vector3 floorPosition = forwardHit.point + forwardHit.normal * 5.0f;
 
-                Vector3 position = (floorPosition - rb.position).normalized;
+                Vector3 direction = (floorPosition - rb.position).normalized;
 
                 float distance = Vector3.Distance(floorPosition, rb.position);
 
                 // Pull grows with distance to the point 5 units along the normal: 2 units off at
                 // force 10 gives 20.
-                rb.AddForce(position * hoverPositionForce * distance);
+                rb.AddForce(direction * hoverPositionForce * distance);
             }
 
 
             // drag when no control
             if(input.x == 0.0f && input.y == 0.0f)
             {
-                Vector3 drag = rb.velocity * (1.0f - this.drag);
-
-                rb.velocity = drag;
+                rb.velocity *= 1.0f - drag;
             }
 
 
