@@ -27,9 +27,9 @@ namespace BrateLor.Games.Planets
 		{
 			// Only width is used, e.g. parent width 200 at start and 300 now gives scale 1.5; a
 			// start width of zero divides by zero.
-			float x = parentRectTransform.sizeDelta.x / parentSizeDeltaStart.x;
+			float scale = parentRectTransform.sizeDelta.x / parentSizeDeltaStart.x;
 
-			transform.localScale = Vector3.one * x;
+			transform.localScale = Vector3.one * scale;
 		}
 	}
 }
