@@ -401,7 +401,7 @@ namespace BrateLor.Games.Planets
 					playerShipsToMove[player].Add(ship);
 				}
 
-				// Remove from stationnary list.
+				// Remove from stationary list.
 				if (ships.Count == 0)
 				{
 					playerShips.Remove(player);
